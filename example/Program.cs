@@ -103,6 +103,7 @@ public static class Scene {
     Fill(tr_panels.GetChild(6).gameObject.AddComponent<BuyRescuePanel>());
     o_menu.go_music = Add<AudioSource>("Music").gameObject;
     Fill(o_menu);
+    o_menu.o_removeAds.text = "Remove ads";
 
     // Scene helpers on the main menu
     Transform tr_main = tr_panels.GetChild(0);
