@@ -16,8 +16,7 @@ public class BuyRescuePanel : MonoBehaviour {
 
     private void PlaySound()
     {
-        // The int Range excludes its max, so the last clip in as_help is never picked.
-        i_rand = Random.Range(0, as_help.Length - 1);
+        i_rand = Random.Range(0, as_help.Length);
         as_help[i_rand].Play();
         Invoke("PlaySound", as_help[i_rand].clip.length + 0.25f); 
     }

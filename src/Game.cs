@@ -509,8 +509,7 @@ public class Game : MonoBehaviour {
         {
             f_speedUpTimer -= Time.deltaTime;
 
-            // Undoes the shark's +2 speed boost; if a turtle reset speed in between, this can drop
-            // below base.
+            // Undoes the shark's +2 speed boost.
             if(f_speedUpTimer <= 0.0f)
             {
                 f_currGroundSpeed -= 2.0f;
@@ -801,12 +800,10 @@ public class Game : MonoBehaviour {
             }
             else
             {
-                // The int Range excludes its max, so the last entry of these arrays is never
-                // picked.
-                Instantiate(ps_barrelHitSkulls[Random.Range(0, ps_barrelHitSkulls.Length - 1)], tr_diverParent.position, Quaternion.identity);
+                Instantiate(ps_barrelHitSkulls[Random.Range(0, ps_barrelHitSkulls.Length)], tr_diverParent.position, Quaternion.identity);
             }
             
-            as_death[Random.Range(0, as_death.Length - 1)].Play();
+            as_death[Random.Range(0, as_death.Length)].Play();
 
             // hide joystick
             if(Global.en_control == ControlType.Joystick)
@@ -827,10 +824,10 @@ public class Game : MonoBehaviour {
             CancelInvoke("BackFlip");
 
             key = "BackFlips";
-            // The first flip seeds the count at 1, then increments, so it records 2.
+            // A missing count starts at 0, so the first flip records 1.
             if(!PlayerPrefs.HasKey(key))
             {
-                PlayerPrefs.SetInt(key, 1);
+                PlayerPrefs.SetInt(key, 0);
             }
 
             i_backFlips = PlayerPrefs.GetInt(key);
@@ -851,7 +848,7 @@ public class Game : MonoBehaviour {
 
     public void ChestCollected()
     {
-        as_chestCollected[Random.Range(0, as_chestCollected.Length - 1)].Play();
+        as_chestCollected[Random.Range(0, as_chestCollected.Length)].Play();
 
         // Speed can overshoot the max by up to one increment, e.g. 4.9 + 0.2 gives 5.1.
         if(f_currGroundSpeed < f_maxGroundSpeed)
@@ -868,7 +865,7 @@ public class Game : MonoBehaviour {
             b_dolphinActive = true;
             b_dolphinHit = false;
             o_dolphinAnim.Play();
-            as_dolphin[Random.Range(0, as_dolphin.Length - 1)].Play();
+            as_dolphin[Random.Range(0, as_dolphin.Length)].Play();
         }
     }
 
@@ -981,6 +978,7 @@ public class Game : MonoBehaviour {
             // Turtle drops speed straight to base, cancelling chest speed gains and any shark
             // boost.
             f_currGroundSpeed = f_baseGroundSpeed;
+            f_speedUpTimer = 0.0f;
             go_turtleLabel.SetActive(true);
             if(go_sharkLabel.activeSelf) {
                 go_sharkLabel.SetActive(false);

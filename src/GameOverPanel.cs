@@ -45,7 +45,7 @@ public class GameOverPanel : MonoBehaviour{
   void OnEnable(){
     key= "AllGames";
     if (!PlayerPrefs.HasKey(key))
-      PlayerPrefs.SetInt(key, 1);
+      PlayerPrefs.SetInt(key, 0);
     
     i_allGames= PlayerPrefs.GetInt(key);
     if (i_allGames < 1000){
@@ -179,9 +179,11 @@ public class GameOverPanel : MonoBehaviour{
     }
     f_distTimer+= 0.06f;
     
-    // The final value uses the unscaled distance, since the timer can stop short of exactly 1.
+    // The final value and the record use the unscaled distance, since the timer can stop short of
+    // exactly 1.
     if (f_distTimer >= 1){
       CancelInvoke("CountDist");
+      i_distHelper= Mathf.RoundToInt(Game.Instance.CurrDistance);
       o_gameOverDist.text= Mathf.RoundToInt(Game.Instance.CurrDistance).ToString();
       if (i_distHelper > i_prevBestDist){
         o_gameOverBestDist.text= Mathf.RoundToInt(Game.Instance.CurrDistance).ToString();
