@@ -21,7 +21,8 @@ public class JobTests : Play {
     Scene.Start(null);
     Do("click BtnGotoStore", "pause", "wait 2");
     Assert.Contains("Application.OpenURL", Output);
-    Assert.NotEmpty(Object.FindObjectsOfType<Loader>());
+    // Without the loader's own timer, only the return from the store goes on.
+    Object.FindObjectsOfType<Loader>().Single().CancelInvoke("Proceed");
     Do("resume", "wait 0.3");
     Assert.Empty(Object.FindObjectsOfType<Loader>());
     Assert.Equal(GameMenuState.Main, Screen);
