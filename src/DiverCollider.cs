@@ -26,18 +26,17 @@ public class DiverCollider : MonoBehaviour {
         }
         else
         {
-            // Only the first hit reports a collision; the death analytics below still fire on
-            // every trigger.
+            // Only the first hit reports a collision and its death analytics.
             if(!Game.Instance.DiverCollided)
             {
                 Game.Instance.Collided(other.name == "Bottom");
-            }
 
-            if(other.name != "Bottom" && other.name != "Top")
-            {
-                //obstacle death
-                string obs = other.transform.parent.parent.name.Replace("(Clone)", string.Empty);
-                FlurryHandler.Instance.DiedAtObstacle(obs);                
+                if(other.name != "Bottom" && other.name != "Top")
+                {
+                    //obstacle death
+                    string obs = other.transform.parent.parent.name.Replace("(Clone)", string.Empty);
+                    FlurryHandler.Instance.DiedAtObstacle(obs);                
+                }
             }
         }
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum DestroyMode{KeepOnlyOnMatch, KeepOnlyOnThisPlatform};
+public enum DestroyMode{DestroyOnMatch, KeepOnlyOnThisPlatform};
 
 public class PublisherDependentDestroy:MonoBehaviour{
 
@@ -8,9 +8,9 @@ public class PublisherDependentDestroy:MonoBehaviour{
   public DestroyMode en_mode;
   
   void Start(){
-    // KeepOnlyOnMatch destroys the object when the publisher matches; KeepOnlyOnThisPlatform
+    // DestroyOnMatch destroys the object when the publisher matches; KeepOnlyOnThisPlatform
     // destroys it when it does not match.
-    if (en_mode == DestroyMode.KeepOnlyOnMatch){
+    if (en_mode == DestroyMode.DestroyOnMatch){
       if (Global.en_publisher == en_publisher)
         Destroy(gameObject);
       
