@@ -210,11 +210,11 @@ public class Game : MonoBehaviour {
 
         // A tile fully off the left edge jumps 40.95 to the right of its partner, e.g. -20.475
         // becomes 20.475.
-        if(tr_grounds[0].localPosition.x <= -20.475f)
+        if(tr_grounds[0].localPosition.x <= -v_groundRepos.x)
         {
             tr_grounds[0].localPosition += v_groundRepos*2.0f;
         }
-        if(tr_grounds[1].localPosition.x <= -20.475f)
+        if(tr_grounds[1].localPosition.x <= -v_groundRepos.x)
         {
             tr_grounds[1].localPosition += v_groundRepos*2.0f;
         }
@@ -223,11 +223,11 @@ public class Game : MonoBehaviour {
         tr_bg01[0].localPosition += Time.deltaTime*f_currGroundSpeed*0.66f*Vector3.left;
         tr_bg01[1].localPosition += Time.deltaTime*f_currGroundSpeed*0.66f*Vector3.left;
 
-        if(tr_bg01[0].localPosition.x <= -20.475f)
+        if(tr_bg01[0].localPosition.x <= -v_groundRepos.x)
         {
             tr_bg01[0].localPosition += v_groundRepos*2.0f;
         }
-        if(tr_bg01[1].localPosition.x <= -20.475f)
+        if(tr_bg01[1].localPosition.x <= -v_groundRepos.x)
         {
             tr_bg01[1].localPosition += v_groundRepos*2.0f;
         }
@@ -236,11 +236,11 @@ public class Game : MonoBehaviour {
         tr_bg02[0].localPosition += Time.deltaTime*f_currGroundSpeed*0.33f*Vector3.left;
         tr_bg02[1].localPosition += Time.deltaTime*f_currGroundSpeed*0.33f*Vector3.left;
 
-        if(tr_bg02[0].localPosition.x <= -20.475f)
+        if(tr_bg02[0].localPosition.x <= -v_groundRepos.x)
         {
             tr_bg02[0].localPosition += v_groundRepos*2.0f;
         }
-        if(tr_bg02[1].localPosition.x <= -20.475f)
+        if(tr_bg02[1].localPosition.x <= -v_groundRepos.x)
         {
             tr_bg02[1].localPosition += v_groundRepos*2.0f;
         }
