@@ -17,11 +17,9 @@ public class GameMenu:MonoBehaviour{
   
   public delegate void Toggler(bool value);
   /// <summary>
-  /// Raised with true on pause and false on resume; listeners must tolerate having no subscriber
-  /// check beyond null.
+  /// Raised with true on pause and false on resume.
   /// </summary>
-  public static event Toggler onGamePaused    // Used by AdsHandler to control video ad audio
-    ;
+  public static event Toggler onGamePaused;  // Used by AdsHandler to control video ad audio
   
   private BuyLocation en_location;
   public BuyLocation CurrBuyLocation{get{return en_location;}}
