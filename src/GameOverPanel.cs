@@ -160,7 +160,7 @@ public class GameOverPanel : MonoBehaviour{
   }
   
   private void CountPoints(){
-    o_gameOverScore.text= Mathf.RoundToInt(System.Convert.ToSingle(GameMenu.Instance.Score) * f_scoreTimer).ToString();
+    o_gameOverScore.text= Mathf.RoundToInt(GameMenu.Instance.Score * f_scoreTimer).ToString();
     f_scoreTimer+= 0.06f;
     
     if (f_scoreTimer >= 1){
